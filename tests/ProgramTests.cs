@@ -35,7 +35,7 @@ namespace QEPdfLab.Tests
             return file;
         }
 
-        // Starts the program in a terminal, as a user does, and presses a key once it is running.
+        // Starts the program in a terminal, as a user does, with one key typed ahead for Console.ReadKey.
         static string Run(params string[] args)
         {
             string command = "dotnet '" + typeof(Funzioni).Assembly.Location + "' '" + string.Join("' '", args) + "'";
