@@ -27,23 +27,28 @@ namespace QEPdfLab
                 foreach (string fileName in PDFfileNames)
                 {
                     PdfReader reader = new PdfReader(fileName);
-                    reader.ConsolidateNamedDestinations();
-
-                    // iTextSharp page numbers start at 1, so the loop runs up to NumberOfPages
-                    // inclusive.
-                    for (int i = 1; i <= reader.NumberOfPages; i++)
+                    try
                     {
-                        PdfImportedPage page = copy.GetImportedPage(reader, i);
-                        copy.AddPage(page);
-                    }
+                        reader.ConsolidateNamedDestinations();
 
-                    // Form fields are copied only from sources that actually have an AcroForm.
-                    if (reader.AcroForm != null)
+                        // iTextSharp page numbers start at 1, so the loop runs up to NumberOfPages
+                        // inclusive.
+                        for (int i = 1; i <= reader.NumberOfPages; i++)
+                        {
+                            PdfImportedPage page = copy.GetImportedPage(reader, i);
+                            copy.AddPage(page);
+                        }
+
+                        // Form fields are copied only from sources that actually have an AcroForm.
+                        if (reader.AcroForm != null)
+                        {
+                            copy.CopyAcroForm(reader);
+                        }
+                    }
+                    finally
                     {
-                        copy.CopyAcroForm(reader);
+                        reader.Close();
                     }
-
-                    reader.Close();
                 }
 
                 // The copy is closed before the document, while the output stream is still open.

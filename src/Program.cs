@@ -24,9 +24,10 @@ namespace QEPdfLab
 
                     if (Directory.Exists(Dir))
                     {
-                        // Only files matching *.pdf are merged, in the order GetFiles returns
-                        // them.
-                        string[] Files = Directory.GetFiles(Dir,"*.pdf");
+                        // Only files matching *.pdf, the output itself left out, are merged, in
+                        // the order GetFiles returns them.
+                        string[] Files = Array.FindAll(Directory.GetFiles(Dir,"*.pdf"),
+                            f => Path.GetFullPath(f) != Path.GetFullPath(Outfile));
 
                         if (Files.Length > 0)
                         {

@@ -62,6 +62,10 @@ namespace QEPdfLab.Tests
 
             Assert.DoesNotContain("Premi un tasto", Run(dir, "unito.pdf"));
             Assert.Equal(5, new PdfReader(Path.Combine(dir, "unito.pdf")).NumberOfPages);
+
+            // A second run leaves the earlier output out of the sources.
+            Assert.DoesNotContain("Premi un tasto", Run(dir, "unito.pdf"));
+            Assert.Equal(5, new PdfReader(Path.Combine(dir, "unito.pdf")).NumberOfPages);
         }
 
         [Theory]
